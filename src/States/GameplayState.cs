@@ -1,9 +1,6 @@
 using UnityEngine;
-using Common.Utils;
-using Common.Rewards;
 using Common.Managers;
 using Common.Managers.States;
-using Common.Abstract;
 using GameUI;
 using GameUIScripted;
 using Common.Waterfall;
@@ -96,6 +93,42 @@ namespace States
     public class ColorGameplayStateConnector : GameplayStateConnector
     {
     }
+
+	public class GameplayState<T> : XCraftUIState<T> where T : GameplayStateConnector
+	{
+		public override void StartState(StartParameter parameter)
+		{
+			base.StartState(parameter);
+			this.connector.onPauseButtonClicked = OnPauseButtonClicked;
+			this.connector.onPaintButtonClicked = OnPaintButtonClicked;
+		}
+
+		private void OnPauseButtonClicked()
+		{
+			Manager.Get<StateMachineManager>().PushState<PauseState>(new PauseStateStartParameter {
+				canSave = true,
+				allowMoveModeChange = true
+			});
+		}
+
+		private void OnPaintButtonClicked()
+		{
+			Manager.Get<StateMachineManager>().PushState<PatternState>(new PatternStateStartParameter {
+				canSave = true,
+				allowMoveModeChange = true
+			});
+		}
+
+		/// <summary>
+		/// Keeps the whole minutes played in "timeSinceStartup", which the menus read for the rate
+		/// reminder.
+		/// </summary>
+		public override void UpdateState()
+		{
+			base.UpdateState();
+			PlayerPrefs.SetInt("timeSinceStartup", Mathf.FloorToInt(Time.realtimeSinceStartup / 60f));
+		}
+	}
 
 	public class ColorGameplayState : GameplayState<GameplayStateConnector>
 	{

@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.AssetStore.SimpleIAP;
 using Common.Managers;
 using Common.Managers.IAP;
-using Common.Managers.Songs;
 using Common.Managers.States.UI;
 using Gameplay;
 using Uniblocks;
@@ -245,6 +244,12 @@ namespace States
                 LoadScrollPosForCustom();
 
             restorePurchasesGameObject.SetActive(false);
+        }
+
+        private void OnDestroy()
+        {
+            PlayerPrefs.SetInt("lastOpenedBlocksCategory", currentTabIndex);
+            PlayerPrefs.SetFloat(new[] { "scrollRectYBlocks", "scrollRectYOrganic", "scrollRectYCustom" }[currentTabIndex - 1], scrollRect.verticalNormalizedPosition);
         }
 
         private void LoadScrollPosForBlocks()

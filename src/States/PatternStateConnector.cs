@@ -1,4 +1,3 @@
-using PreviewLabs;
 using Uniblocks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -179,9 +178,9 @@ namespace States
                 this.UpdateLockedPatterns(child.gameObject, patternNo, noOfWatchedRewardedAds);
                 child.gameObject.SetActive(true);
 
-                // A pattern is unlocked while patternNo <= free + ads * perAd. With 3 free, 2 per
-                // ad and 1 ad watched, patterns 0 to 5 are open and 6 is the first locked one.
-                var patternIsLocked = patternNo > this.noOfFreePatterns + noOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd;
+                // A pattern is unlocked while patternNo < free + ads * perAd. With 3 free, 2 per
+                // ad and 1 ad watched, patterns 0 to 4 are open and 5 is the first locked one.
+                var patternIsLocked = patternNo >= this.noOfFreePatterns + noOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd;
                 if (patternIsLocked) {
                     // Locked patterns are numbered in groups of noOfPatternsToUnlockPerAd. With 2
                     // per ad, the first two locked show "1" and the next two "2". With zero per ad
@@ -207,7 +206,7 @@ namespace States
         /// </summary>
         private void UpdateLockedPatterns(GameObject patternButton, int currentPatterNo, int numberOfWatchedRewardedAds)
         {
-            if (currentPatterNo <= this.noOfFreePatterns + numberOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd) {
+            if (currentPatterNo < this.noOfFreePatterns + numberOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd) {
                 patternButton.transform.GetChild(1).gameObject.SetActive(false);
             } else if (this.patternsCounter > 0) {
                 this.patternsCounter--;

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Common.Managers.IAP;
 using Uniblocks;
-using Ara;
 using Gameplay;
 using Common.Behaviours;
 
@@ -183,6 +182,11 @@ namespace States
             this.FillBlockList();
             this.LoadScrollPosForBlocks();
             this.restorePurchasesGameObject.SetActive(false);
+        }
+
+        void OnDestroy()
+        {
+            UnityEngine.PlayerPrefs.SetFloat("scrollRectYBlocks", this.scrollRect.verticalNormalizedPosition);
         }
 
         void LoadScrollPosForBlocks()

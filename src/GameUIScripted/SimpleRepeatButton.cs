@@ -1,0 +1,6 @@
+namespace GameUIScripted
+{
+    public class SimpleRepeatButton : GameUI.SimpleRepeatArea
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Common.Managers.States;
+namespace States
+{
+    /// <summary>
+    /// Settings passed to PauseState when it starts.
+    /// </summary>
+    public class PauseStateStartParameter : StartParameter
+    {
+        public bool canSave;
+        public bool allowMoveModeChange;
+    }
+}
