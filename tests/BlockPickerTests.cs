@@ -77,6 +77,7 @@ namespace Security.Tests
             Assert.IsType<Pattern2State>(Top);
             var basic = Shown(picker, Voxel.Category.basic);
             Assert.All(basic.Take(15), b => Assert.False(Locked(b)));
+            Assert.All(basic.Take(15), b => Assert.True(b.GetComponent<Image>().enabled));
             Assert.Equal(new[] { "1", "1" }, basic.Skip(15).Select(AdNumber));
             Assert.True(picker.unlockBlocksButton.transform.parent.gameObject.activeSelf);
 

@@ -35,6 +35,7 @@ namespace Security.Tests
             StateMachine.PushState<WatchXAdsPopUpState>(new WatchXAdsPopUpStateStartParameter());
             Assert.IsType<PatternState>(Top);
             Assert.False(Locked(buttons[5]));
+            Assert.True(buttons[5].GetComponent<Image>().enabled);
             Assert.Equal(new[] { "1", "2" }, buttons.Skip(6).Select(AdNumber));
         }
 

@@ -413,11 +413,11 @@ namespace States
                                          (freeBlocksForCurrentTab +
                                           noOfAdsWatched * blocksToUnlockPerAdForCurrentTab);
 
+                    child.gameObject.GetComponent<Image>().enabled = !isBlockLocked;
                     //locking blocks
                     if (isBlockLocked)
                     {
                         blockCounter--;
-                        child.gameObject.GetComponent<Image>().enabled = false;
                         // Child 1 is the lock overlay; UpdateLockedBlocks hides it for unlocked
                         // blocks.
                         child.gameObject.transform.GetChild(1).gameObject.SetActive(true);

@@ -181,12 +181,12 @@ namespace States
                 // A pattern is unlocked while patternNo < free + ads * perAd. With 3 free, 2 per
                 // ad and 1 ad watched, patterns 0 to 4 are open and 5 is the first locked one.
                 var patternIsLocked = patternNo >= this.noOfFreePatterns + noOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd;
+                child.gameObject.GetComponent<Image>().enabled = !patternIsLocked;
                 if (patternIsLocked) {
                     // Locked patterns are numbered in groups of noOfPatternsToUnlockPerAd. With 2
                     // per ad, the first two locked show "1" and the next two "2". With zero per ad
                     // the counter goes negative, never resets, and every locked pattern shows "1".
                     this.patternCounter--;
-                    child.gameObject.GetComponent<Image>().enabled = false;
                     // Child 1 is the lock overlay. UpdateLockedPatterns only ever hides it, so
                     // locked buttons get it shown here.
                     child.gameObject.transform.GetChild(1).gameObject.SetActive(true);
