@@ -4,7 +4,6 @@ using Common.Behaviours;
 using Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
-using EditMode = Uniblocks.Engine;
 
 namespace States
 {
@@ -45,13 +44,13 @@ namespace States
             // then throw.
             startParameter = parameter as Pattern2StateStartParameter;
             
-            connector.onApplyButtonClicked = new Pattern2StateConnector.OnClick(OnApply);
-            connector.onOptionsButtonClicked = new Pattern2StateConnector.OnClick(OnOptions);
-            connector.onResetWorldButtonClicked = new Pattern2StateConnector.OnClick(OnResetWorld);
-            connector.onSaveWorldButtonClicked = new Pattern2StateConnector.OnClick(OnSaveWorld);
-            connector.onSupportButtonClicked = new Pattern2StateConnector.OnClick(OnSupport);
-            connector.onUnlockBlocksButtonClicked = new Pattern2StateConnector.OnClick(OnUnlock);
-            connector.onRemoveAdsButtonClicked = new Pattern2StateConnector.OnClick(OnRemoveAds);
+            connector.onApplyButtonClicked = OnApply;
+            connector.onOptionsButtonClicked = OnOptions;
+            connector.onResetWorldButtonClicked = OnResetWorld;
+            connector.onSaveWorldButtonClicked = OnSaveWorld;
+            connector.onSupportButtonClicked = OnSupport;
+            connector.onUnlockBlocksButtonClicked = OnUnlock;
+            connector.onRemoveAdsButtonClicked = OnRemoveAds;
             connector.removeAdsButton.gameObject.SetActive(!Common.Managers.Manager.Get<ModelManager>().modulesContext.isAdsFree);
 
             int timeSinceStartup = PlayerPrefs.GetInt("timeSinceStartup", 0);
@@ -73,9 +72,9 @@ namespace States
             voxelSprites = connector.voxelSpritesToUnlockNext;
 
             connector.debugGameObject.SetActive(DeveloperModeBehaviour.get.isDeveloper);
-            connector.onDebugEditModeClicked = new Pattern2StateConnector.OnClick(OnDebugEditMode);
-            connector.onDebugTestWorldClicked = new Pattern2StateConnector.OnClick(OnDebugTestWorld);
-            connector.onDebugUnlockAllClicked = new Pattern2StateConnector.OnClick(OnDebugUnlockAll);
+            connector.onDebugEditModeClicked = OnDebugEditMode;
+            connector.onDebugTestWorldClicked = OnDebugTestWorld;
+            connector.onDebugUnlockAllClicked = OnDebugUnlockAll;
         }
 
         private void OnApply()
@@ -142,7 +141,7 @@ namespace States
 
         private void OnDebugEditMode()
         {
-            EditMode.EditMode = true;
+            Uniblocks.Engine.EditMode = true;
         }
         
         private void OnDebugTestWorld()

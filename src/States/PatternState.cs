@@ -4,7 +4,6 @@ using Common.Behaviours;
 using Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
-using EditMode = Uniblocks.Engine;
 
 namespace States
 {
