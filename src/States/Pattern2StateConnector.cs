@@ -309,9 +309,7 @@ namespace States
                 UpdateLockedBlocks(buttonInstance, block, noOfAdsWatched);
                 // A block with six face textures uses its sixth; any other count uses the first.
                 Vector2 texture = block.VTexture[block.VTexture.Length == 6 ? 5 : 0];
-                float x = Mathf.FloorToInt(texture.x);
-                float y = Mathf.FloorToInt(texture.y);
-                texture = new Vector2(x, y);
+                texture = new Vector2(Mathf.FloorToInt(texture.x), Mathf.FloorToInt(texture.y));
 
                 // Only the sprite lookup is timed, so the logged figure covers sprite creation and
                 // not button setup.
@@ -325,7 +323,7 @@ namespace States
                 {
                     var image = buttonInstance.GetComponent<Image>();
                     Color newImageColor = image.color;
-                    newImageColor.a = (byte) 255;
+                    newImageColor.a = 255;
                     image.color = newImageColor;
                     Button button = buttonInstance.GetComponent<Button>();
                     ColorBlock buttonColorBlock = button.colors;

@@ -134,7 +134,7 @@ namespace States
             this.patternSprites = Common.Managers.Manager.Get<PatternsManager>().patternSprites;
 			for (int i = 0; i < patternSprites.Length; i++)
 			{
-				GameObject obj = Instantiate(this.patternButtonPrefab) as GameObject;
+				GameObject obj = Instantiate(this.patternButtonPrefab);
 				obj.transform.SetParent(this.scrollListContentView.transform, false);
 
 				obj.AddComponent<ChoosePatternButtonController>();

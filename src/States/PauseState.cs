@@ -236,25 +236,23 @@ namespace States
                 // Engine.Blocks.
                 if (block.priority > 0)
                 {
-                    var currentBlock = block;
-                    GameObject obj = Instantiate(this.blockButtonPrefab) as GameObject;
+                    GameObject obj = Instantiate(this.blockButtonPrefab);
                     obj.transform.SetParent(this.scrollListContentView.transform, false);
 
                     obj.AddComponent<ChooseBlockButtonController>();
-                    obj.GetComponent<ChooseBlockButtonController>().priority = currentBlock.priority;
-                    int currentBlockID = currentBlock.GetID();
+                    obj.GetComponent<ChooseBlockButtonController>().priority = block.priority;
+                    int currentBlockID = block.GetID();
                     // The block ID is stored as a ushort, so IDs must fit in 0 to 65535.
                     obj.GetComponent<ChooseBlockButtonController>().blockID = (ushort)currentBlockID;
 
                     // Six-entry texture arrays use entry 5; arrays of any other length use entry
                     // 0.
-                    var voxText = currentBlock.VTexture[currentBlock.VTexture.Length != 6 ? 0 : 5];
-                    float vt = Mathf.FloorToInt(voxText.y);
-                    voxText = new Vector2(Mathf.FloorToInt(voxText.x), vt);
+                    var voxText = block.VTexture[block.VTexture.Length != 6 ? 0 : 5];
+                    voxText = new Vector2(Mathf.FloorToInt(voxText.x), Mathf.FloorToInt(voxText.y));
 
                     // Using a DefaultVoxel.VoxelTexture sprite for a button background
                     UISpriteStopWatch.Start();
-                    obj.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = VoxelSprite.GetVoxelSprite(currentBlock);
+                    obj.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = VoxelSprite.GetVoxelSprite(block);
                     UISpriteStopWatch.Stop();
 
                     // Highlight for current block
@@ -330,7 +328,7 @@ namespace States
 
 			this.connector.saveWorldButton.gameObject.SetActive (this.startParameter.canSave);
 			// The debug controls show only in developer mode.
-			this.connector.debugGameObject.SetActive(MonoBehaviourSingleton<DeveloperModeBehaviour>.@get.isDeveloper);
+			this.connector.debugGameObject.SetActive(MonoBehaviourSingleton<DeveloperModeBehaviour>.get.isDeveloper);
 			this.connector.onDebugEditModeClicked = OnDebugEditMode;
 			this.connector.onDebugTestWorldClicked = OnDebugTestWorld;
 			this.connector.onDebugUnlockAllClicked = OnDebugUnlockAll;
