@@ -76,7 +76,7 @@ namespace States
         public override void UnfreezeState()
         {
             base.UnfreezeState();
-            connector.RefreshBlockList();
+            connector.RefreshPatternList();
         }
     }
 }

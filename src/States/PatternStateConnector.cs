@@ -90,8 +90,8 @@ namespace States
                 this.patternsCounter = noOfPatternsToUnlockPerAd;
 
 
-                FillBlockList();
-                this.UpdateBlockList();
+                FillPatternList();
+                this.UpdatePatternList();
                 this.LoadScrollPosForBlocks();
             }
             else
@@ -126,7 +126,7 @@ namespace States
 			}
 		}
 
-        private void FillBlockList()
+        private void FillPatternList()
         {
             // Watched rewarded ads are counted in PlayerPrefs. With nothing saved, the count is
             // zero.
@@ -164,7 +164,7 @@ namespace States
 			}
         }
 
-        private void UpdateBlockList()
+        private void UpdatePatternList()
         {
             var noOfWatchedRewardedAds = PlayerPrefs.GetInt("numberOfWatchedRewardedAds", 0);
             // The counters are reset on every pass so that group numbers start at 1 again, also on
@@ -201,12 +201,12 @@ namespace States
         }
 
         /// <summary>
-        /// Hides the lock overlay for unlocked patterns, using the same bound as UpdateBlockList.
+        /// Hides the lock overlay for unlocked patterns, using the same bound as UpdatePatternList.
         /// For locked patterns it only counts patternsCounter down, stopping at zero.
         /// </summary>
-        private void UpdateLockedPatterns(GameObject patternButton, int currentPatterNo, int numberOfWatchedRewardedAds)
+        private void UpdateLockedPatterns(GameObject patternButton, int currentPatternNo, int numberOfWatchedRewardedAds)
         {
-            if (currentPatterNo < this.noOfFreePatterns + numberOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd) {
+            if (currentPatternNo < this.noOfFreePatterns + numberOfWatchedRewardedAds*this.noOfPatternsToUnlockPerAd) {
                 patternButton.transform.GetChild(1).gameObject.SetActive(false);
             } else if (this.patternsCounter > 0) {
                 this.patternsCounter--;
@@ -228,8 +228,8 @@ namespace States
                 this.patternsCounter = noOfPatternsToUnlockPerAd;
 
 
-                FillBlockList();
-                this.UpdateBlockList();
+                FillPatternList();
+                this.UpdatePatternList();
                 this.LoadScrollPosForBlocks();
             }
             else
@@ -245,8 +245,8 @@ namespace States
         /// <summary>
         /// Only relabels the buttons that already exist; it creates none.
         /// </summary>
-        public void RefreshBlockList() {
-            this.UpdateBlockList();
+        public void RefreshPatternList() {
+            this.UpdatePatternList();
         }
 
 
