@@ -92,14 +92,14 @@ namespace States
         private void OnSaveWorld()
         {
             // Both labels are set back to back in one frame, so only "Saved" is likely to be seen.
-            var altText = connector.saveWorldButton.GetComponentInChildren<TranslateText>();
-            altText.translationKey = "menu.savingworld";
-            altText.defaultText = "Saving...";
-            altText.ForceRefresh();
+            var buttonTranslation = connector.saveWorldButton.GetComponentInChildren<TranslateText>();
+            buttonTranslation.translationKey = "menu.savingworld";
+            buttonTranslation.defaultText = "Saving...";
+            buttonTranslation.ForceRefresh();
             Uniblocks.Engine.SaveWorldInstant();
-            altText.translationKey = "menu.savedworld";
-            altText.defaultText = "Saved";
-            altText.ForceRefresh();
+            buttonTranslation.translationKey = "menu.savedworld";
+            buttonTranslation.defaultText = "Saved";
+            buttonTranslation.ForceRefresh();
             Common.Managers.Manager.Get<GameCallbacksManager>().FrequentSave();
         }
 

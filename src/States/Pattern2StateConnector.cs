@@ -293,7 +293,7 @@ namespace States
         private void FillBlockList()
         {
             int noOfAdsWatched = PlayerPrefs.GetInt("numberOfWatchedRewardedAds", 0);
-            Stopwatch timeMeasurment = Stopwatch.StartNew();
+            Stopwatch timeMeasurement = Stopwatch.StartNew();
 
             foreach (var pair in blocksDictionaryWithPriority.OrderBy(l => l.Value))
             {
@@ -313,10 +313,10 @@ namespace States
 
                 // Only the sprite lookup is timed, so the logged figure covers sprite creation and
                 // not button setup.
-                timeMeasurment.Start();
+                timeMeasurement.Start();
                 buttonInstance.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite =
                     VoxelSprite.GetVoxelSprite(block);
-                timeMeasurment.Stop();
+                timeMeasurement.Stop();
                 // The currently held block gets a fully opaque background and a normal button
                 // colour to match, so it stands out.
                 if ((ushort) id == ExampleInventory.HeldBlock)
@@ -331,8 +331,8 @@ namespace States
                     button.colors = buttonColorBlock;
                 }
             }
-            timeMeasurment.Stop();
-            Debug.Log("Miliseconds lost on sprite creation: " + timeMeasurment.ElapsedMilliseconds);
+            timeMeasurement.Stop();
+            Debug.Log("Miliseconds lost on sprite creation: " + timeMeasurement.ElapsedMilliseconds);
         }
 
         private void SortBlocksByPriority()
